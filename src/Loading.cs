@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class Loading : MonoBehaviour
+{
+    [SerializeField] private Transform loading_Tr;
+    private Coroutine loading_Rotate;
+
+    private void OnEnable()
+    {
+        Transform tr = GetComponent<Image>().transform;
+        loading_Rotate = StartCoroutine(LoadingAnim());
+    }
+
+    private void OnDisable()
+    {
+        StopCoroutine(loading_Rotate);
+    }
+
+    IEnumerator LoadingAnim()
+    {
+        while (true)
+        {
+            yield return null;
+            loading_Tr.Rotate(0f, 0f, -4f);
+        }
+    }
+
+}
