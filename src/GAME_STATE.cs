@@ -1,0 +1,4 @@
+public enum GAME_STATE
+{
+    NONE
+}
