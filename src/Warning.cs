@@ -64,7 +64,7 @@ public class Warning : SingletonA<Warning>
 
     public void Save()
     {
-        MHFileManager.Write("config", m_json);
+        MHFileManager.Write(m_strWarningType, m_json);
     }
 
     public int GetValueInt(string key)
