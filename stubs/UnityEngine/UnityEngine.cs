@@ -208,7 +208,6 @@ namespace UnityEngine
         public T Call<T>(string method, params object[] args) => Java<T>(method, args);
         public T CallStatic<T>(string method, params object[] args) => Java<T>(method, args);
         public T GetStatic<T>(string field) => Java<T>(field);
-        public override string ToString() => javaClass;
 
         private T Java<T>(string member, params object[] args)
         {
