@@ -95,10 +95,10 @@ public class LauncherMainScript : MonoBehaviour
         Singleton<PackageManager>.Instance.OldUpdaterDelete();
 
         updateFiles = updateFiles.ToList();
-        List<string> listVer = updateFiles.Select(filename => ExtractVersionFromFilename(filename).Replace(".", "")).ToList();
-        int maxVer = listVer.Select(version => Convert.ToInt32(version)).Max();
-        int IndexVer = listVer.IndexOf(maxVer.ToString());
-        updateUSBPath = updateFiles[IndexVer];
+        List<string> listVer = updateFiles.Select(filename => ExtractVersionFromFilename(Path.GetFileName(filename))?.Replace(".", "")).ToList();
+        int maxVer = listVer.Select(version => Convert.ToInt32(version)).DefaultIfEmpty().Max();
+        int IndexVer = listVer.FindIndex(version => Convert.ToInt32(version) == maxVer);
+        updateUSBPath = IndexVer < 0 ? "" : updateFiles[IndexVer];
 
         if (updateUSBPath.Contains("updateFile_"))
         {

@@ -109,12 +109,21 @@ public class LauncherTests : IDisposable
         Assert.False(m_scene["failPanel"].activeSelf);
     }
 
-    [Fact]
-    public void NoUpdateFileShowsTheFailPanelAfterSixtySecondsAndQuits()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void NoUsableUpdateFileShowsTheFailPanelAndQuits(bool brokenFile)
     {
+        if (brokenFile)
+        {
+            Directory.CreateDirectory(USB);
+            ZipFile.Open(USB + "/updateFile_1.0.zip", ZipArchiveMode.Create).Dispose();
+        }
+
         int frames = Program.Run(m_scene);
 
-        Assert.True(frames >= 62 * 64);
+        // No file: the search shows the panel. A file whose update breaks: the 60 s limit does.
+        Assert.Equal(brokenFile, frames >= 62 * 64);
         Assert.True(m_scene["failPanel"].activeSelf);
         Assert.False(m_scene["searchingPanel"].activeSelf);
         Assert.EndsWith("Application.Quit" + Environment.NewLine, m_output.ToString());
