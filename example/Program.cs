@@ -46,7 +46,6 @@ public static class Program
         }
 
         GameObject loadingImg = scene["startLoadingImg"];
-        loadingImg.AddComponent<Image>();
         typeof(Loading).GetField("loading_Tr", FIELDS).SetValue(loadingImg.AddComponent<Loading>(), loadingImg.transform);
         foreach (string hidden in new[] { "startBtn", "startText", "searchingPanel", "updateStartPanel", "failPanel" })
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 
 public class Loading : MonoBehaviour
@@ -9,7 +8,6 @@ public class Loading : MonoBehaviour
 
     private void OnEnable()
     {
-        Transform tr = GetComponent<Image>().transform;
         loading_Rotate = StartCoroutine(LoadingAnim());
     }
 

@@ -238,8 +238,6 @@ namespace UnityEngine.UI
             }
         }
     }
-
-    public class Image : Behaviour { }
 }
 
 namespace UnityEngine.SceneManagement
