@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class LauncherMainScript : MonoBehaviour
@@ -94,7 +93,6 @@ public class LauncherMainScript : MonoBehaviour
         yield return StartCoroutine(USBSearchUpdaterFile());
         Singleton<PackageManager>.Instance.OldUpdaterDelete();
 
-        updateFiles = updateFiles.ToList();
         List<string> listVer = updateFiles.Select(filename => ExtractVersionFromFilename(Path.GetFileName(filename))?.Replace(".", "")).ToList();
         int maxVer = listVer.Select(version => Convert.ToInt32(version)).DefaultIfEmpty().Max();
         int IndexVer = listVer.FindIndex(version => Convert.ToInt32(version) == maxVer);

@@ -239,8 +239,3 @@ namespace UnityEngine.UI
         }
     }
 }
-
-namespace UnityEngine.SceneManagement
-{
-    public class SceneManager { }
-}
