@@ -58,9 +58,9 @@ public class LauncherMainScript : MonoBehaviour
 
     void Start()
     {
-        Singleton<NativeInternaluart>.Instance.StartA();
+        Singleton<NativeInternaluart>.Instance.Init();
         Singleton<NativeInternaluart>.Instance.ComPortInit();
-        Singleton<PackageManager>.Instance.StartA();
+        Singleton<PackageManager>.Instance.Init();
         StartCoroutine(StartButtonOn());
     }
     #endregion
@@ -220,7 +220,7 @@ public class LauncherMainScript : MonoBehaviour
     /// <summary>
     /// stm 통신 끝낸 후 업데이트 실행
     /// </summary>
-    void SMTExitAndUpdate()
+    void STMExitAndUpdate()
     {
         Singleton<PackageManager>.Instance.UpdateRun();
     }
@@ -279,7 +279,7 @@ public class LauncherMainScript : MonoBehaviour
             File.Delete(updaterApkPath);//업데이트 후에 업데이터 파일 제거
         }
 
-        SMTExitAndUpdate();
+        STMExitAndUpdate();
     }
 
     private void UnZipThread()

@@ -7,7 +7,7 @@ public class NativeInternaluart : Singleton<NativeInternaluart>
 {
     private AndroidJavaObject m_plugin;
 
-    public void StartA()
+    public void Init()
     {
         m_plugin = new AndroidJavaObject("com.fentador.internaluart.InternalUart");
     }

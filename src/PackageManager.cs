@@ -8,7 +8,7 @@ public class PackageManager : Singleton<PackageManager>
     private const string UPDATER_PACKAGE = "com.fentador.launcherUpdater";
     private AndroidJavaObject m_activity;
 
-    public void StartA()
+    public void Init()
     {
         m_activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
     }
