@@ -19,8 +19,6 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
-        public Transform transform => gameObject.transform;
-        public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     }
 
     public class Behaviour : Component { }
